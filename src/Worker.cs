@@ -42,11 +42,10 @@ public class Worker : MonoBehaviour
             case WorkerState.READY:
                 if (isWalk)
                 {
+                    // t advances once a frame, so the walk takes 3 seconds.
+                    t += (Time.deltaTime / 3f);
                     for(int i = 0; i < 4; ++i) {
                         workers[i].GetComponent<Animator>().SetBool("isWalk", true);
-                        // t advances inside the loop, so each frame adds four steps and the walk
-                        // takes about 0.75 seconds, not 3.
-                        t += (Time.deltaTime / 3f);
                         workers[i].transform.localPosition = Vector3.Lerp(new Vector3(startPosition[i], 0, 0.5f), new Vector3(stopPositions[i], 0, 0.5f), t);
                     }
                     // Only worker 0 is checked; all workers share t, so they all arrive on the
