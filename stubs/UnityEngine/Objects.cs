@@ -107,15 +107,14 @@ namespace UnityEngine
             copy.transform.rotation = transform.rotation;
             foreach (Component c in components)
             {
-                if (c is MonoBehaviour b)
+                if (c != transform)
                 {
-                    b = (MonoBehaviour)b.Clone();
-                    b.started = false;
-                    map[c] = copy.Add(b);
-                }
-                else if (c != transform)
-                {
-                    map[c] = copy.Add((Component)c.Clone());
+                    Component cc = (Component)c.Clone();
+                    if (cc is MonoBehaviour b)
+                    {
+                        b.started = false;
+                    }
+                    map[c] = copy.Add(cc);
                 }
             }
             foreach (Transform child in transform.children)
