@@ -25,8 +25,7 @@ public class RadialProgress : MonoBehaviour
             _currentBarState = BarState.WAITING_TASK;
         }
         LoadingBar.fillAmount = System.Math.Min(elapsed / timeInterval, 1f);
-        // Before the task's first judgement its accuracy is 0/0, so the percent shows only
-        // while the dial is current.
+        // The percent shows only while the dial is current.
         TextPercent.text = _currentBarState == BarState.CURRENT_TASK ? percent.ToString("F0") + "%" : "";
     }
 

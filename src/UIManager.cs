@@ -68,12 +68,12 @@ public class UIManager : MonoBehaviour
                 }
                 break;
             case UIState.STARTED:
-                // The dial is marked as current only once the task has counted at least one
-                // judgement.
+                // The dial is marked as current, and its percent follows the task's accuracy, only
+                // once the task has counted at least one judgement; before that the accuracy is 0/0.
                 if(taskControllers[currentTask].totalCount > 0){
                     radialProgresses[currentTask]._currentBarState = BarState.CURRENT_TASK;
+                    radialProgresses[currentTask].percent = taskControllers[currentTask].CurrentAccuracy()*100;
                 }
-                radialProgresses[currentTask].percent = taskControllers[currentTask].CurrentAccuracy()*100;
                 if(radialProgresses[currentTask].isTaskFinished()){
                     // Moving past the last task goes to ENDED, and currentTime resets so the
                     // 3-second result delay counts from this point.
