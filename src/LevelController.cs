@@ -69,6 +69,6 @@ public class LevelController : MonoBehaviour
     public float CurrentTotalAccuracy(){
         // Weighed as TaskController.CurrentAccuracy weighs a task.
         int total = perfectCount + goodCount + badCount + missCount;
-        return ((float)perfectCount + 0.6f * (float)goodCount + 0.2f * (float)badCount) / (float)total;
+        return (perfectCount + 0.6f * goodCount + 0.2f * badCount) / total;
     }
 }

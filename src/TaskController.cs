@@ -102,7 +102,6 @@ public class TaskController : MonoBehaviour{
         // this room and beat, and stops at the first that doesn't. hasNext is checked first so the
         // index stays in range.
         while(hasNext() && (notes[currentNote].room == r && notes[currentNote].beat == b)){
-            Note n = notes[currentNote];
             float angle = 0f;
             Vector3 displacement = new Vector3(0,0,0);
             string tagName = "LEFT";
@@ -149,15 +148,13 @@ public class TaskController : MonoBehaviour{
     }
 
     public float CurrentProgress(){
-        float progress = totalCount / notes.Count;
-        return progress;
+        return totalCount / notes.Count;
     }
 
     public float CurrentAccuracy(){
         // Perfect weighs 1, good 0.6, bad 0.2, miss 0. For example, 8 perfect, 1 good and 1 miss
         // out of 10 gives (8 + 0.6) / 10 = 0.86, grade B.
-        float a = ((float)perfectCount + 0.6f * (float)goodCount + 0.2f * (float)badCount) / (float) totalCount;
-        return a;
+        return (perfectCount + 0.6f * goodCount + 0.2f * badCount) / totalCount;
     }
 
     public void DisplayJudge(Judge j){
